@@ -17,7 +17,7 @@ var names = pairs.Select(pair => pair[0]).ToArray();
 var values = pairs.Select(pair => Double.Parse(pair[1], CultureInfo.InvariantCulture)).ToArray();
 var result = RealTimeSequenceRunner.Run(args[0], names, values);
 var bytes = result.GetBytes();
-Double value = result.Type == DataType.Double ? BitConverter.ToDouble(bytes, 0) : BitConverter.ToInt32(bytes, 0);
+var value = result.Type == DataType.Double ? BitConverter.ToDouble(bytes, 0) : BitConverter.ToInt32(bytes, 0);
 Console.WriteLine(value.ToString(CultureInfo.InvariantCulture));
 }
 }
