@@ -1,6 +1,7 @@
 using System;
 using NationalInstruments.VeriStand.ClientAPI;
 using NationalInstruments.VeriStand.Data;
+using NationalInstruments.VeriStand.RealTimeSequenceDefinitionApi;
 using Xunit;
 
 namespace NationalInstruments.VeriStand.RealTimeSequenceUtilities.Tests
@@ -91,19 +92,16 @@ public void ParametersThatCannotBeAssignedThrow()
 var path = Sequences.Write("<ReturnType Identifier='r' DataType='Double' /><Parameter Identifier='offset' DataType='Int32' EvaluationMethod='RunTime' />");
 var cases = new[]
 {
-("ProvidedParameterNameDoesNotExist", Sequences.Parameter("other", DataType.Int32, BitConverter.GetBytes(3))),
-("ProvidedParameterDataTypeDoesNotMatchSignature", Sequences.Parameter("offset", DataType.Double, BitConverter.GetBytes(3d))),
+("ProvidedParameterNameDoesNotExist", new[] { Sequences.Parameter("other", DataType.Int32, BitConverter.GetBytes(3)) }),
+("ProvidedParameterDataTypeDoesNotMatchSignature", new[] { Sequences.Parameter("offset", DataType.Double, BitConverter.GetBytes(3d)) }),
+("NoSequenceParameterAssignment", new SequenceParameterAssignmentInfo[0]),
 };
-foreach (var (message, parameter) in cases)
+foreach (var (message, parameters) in cases)
 {
 using (var runner = new RealTimeSequenceRunner(path))
 {
-Assert.Equal(message, Assert.Throws<VeriStandException>(() => runner.RunUntilFinished(new[] { parameter })).Message);
+Assert.Equal(message, Assert.Throws<VeriStandException>(() => runner.RunUntilFinished(parameters)).Message);
 }
-}
-using (var runner = new RealTimeSequenceRunner(path))
-{
-Assert.Equal("NoSequenceParameterAssignment", Assert.Throws<VeriStandException>(() => runner.RunUntilFinished()).Message);
 }
 foreach (var declaration in new[] { "EvaluationMethod='RunTime' DefaultAssignment='Targets/Limit'", "DefaultValue='1 2'" })
 {
